@@ -1,0 +1,29 @@
+using UnityEngine;
+using System.Xml.Serialization;
+using System.Collections.Generic;
+
+[XmlRootAttribute("stringresources")]
+public class XMLLocalizedStringContainer {
+
+	[XmlArray("strings"),XmlArrayItem("string")]
+	public List<XMLLocalizedStringNode> xmlLocalizedStringNodes = new List<XMLLocalizedStringNode>();
+}
+public class XMLLocalizedStringNode {
+
+	[XmlAttribute("id")]
+	public string id;
+
+	public string en;
+	public string sk;
+	public string es;
+	public string pt;
+	public string it;
+	public string de;
+	public string fr;
+	public string ru;
+	public string chn;
+	public string chns;
+	public XMLLocalizedStringNode() {
+
+	}
+}
