@@ -18,6 +18,7 @@ public class GameController : MonoBehaviour
 
         GameData.LoadGameData();
         CoinManager.LoadCoins();
+        TextManager.InitLanguage();
 
         //We need to save all current player progress to playerprefs, because we havent done it before
         if (!PlayerPrefs.HasKey("isFirstStart"))
