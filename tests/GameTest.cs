@@ -1,6 +1,8 @@
 using System;
 using System.Globalization;
 using System.IO;
+using System.Linq;
+using System.Reflection;
 using UnityEngine;
 using Xunit;
 
@@ -12,27 +14,41 @@ using Xunit;
 /// </summary>
 public abstract class GameTest : IDisposable
 {
+    /// <summary>The game's static fields as they are at launch.</summary>
+    static readonly (FieldInfo, object)[] launchState = typeof(GameData).Assembly.GetTypes()
+        .Where(type => !type.ContainsGenericParameters)
+        .SelectMany(type => type.GetFields(BindingFlags.Static | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly))
+        .Where(field => !field.IsLiteral && !field.IsInitOnly)
+        .Select(field => (field, Copy(field.GetValue(null)))).ToArray();
+
+    static object Copy(object value)
+    {
+        if (!(value is Array array)) return value;
+        var copy = (Array)array.Clone();
+        if (array.Rank == 1 && !array.GetType().GetElementType().IsValueType)
+            for (int i = 0; i < array.Length; i++) copy.SetValue(Copy(array.GetValue(i)), i);
+        return copy;
+    }
+
     protected readonly string saveDir = Path.Combine(Path.GetTempPath(), "game-tests", Guid.NewGuid().ToString("N"));
 
     protected GameTest()
     {
         Environment.SetEnvironmentVariable("GAME_SAVE_DIR", saveDir);
         Engine.Reset();
-        foreach (Type type in typeof(GameData).Assembly.GetTypes())
-            if (!type.ContainsGenericParameters) type.TypeInitializer?.Invoke(null, null);
+        ResetGameState();
         CultureInfo.CurrentCulture = CultureInfo.CurrentUICulture = new CultureInfo("en-US");
+    }
+
+    /// <summary>Puts the game's static state back as it is at launch, as a restart does.</summary>
+    protected static void ResetGameState()
+    {
+        foreach ((FieldInfo field, object value) in launchState) field.SetValue(null, Copy(value));
     }
 
     public void Dispose()
     {
         Engine.Reset();
         if (Directory.Exists(saveDir)) Directory.Delete(saveDir, true);
-    }
-
-    /// <summary>Builds objects as a scene does: they wake once build returns.</summary>
-    protected static T Make<T>(string name = null, int layer = 0) where T : Component, new()
-    {
-        var go = new GameObject(name ?? typeof(T).Name) { layer = layer };
-        return go.AddComponent<T>();
     }
 }

@@ -45,9 +45,10 @@ static class Scenes
     static Sprite[] Sprites(int count) => Many(count, i => new Sprite());
 
     /// <summary>A level's controller, music, car loader with the four cars, and flat ground on
-    /// layer 9 with its top at y 0. The car stands at x 0.</summary>
+    /// layer 9 with its top at y 0, in the language loaded at start. The car stands at x 0.</summary>
     public static LevelController Level()
     {
+        TextManager.InitLanguage();
         LevelController level = null;
         Engine.Build(() =>
         {
@@ -59,6 +60,8 @@ static class Scenes
             Add<BoxCollider2D>("ground", 9, 700f, -1f).size = new Vector2(1500f, 2f);
             level = Wire(Add<LevelController>());
             level.levelMusicController = Wire(Add<LevelMusicController>());
+            foreach (Component hidden in new Component[] { level.noFuelText, level.noTurboText, level.tooSlowText, level.resultPanel.transform })
+                hidden.gameObject.SetActive(false);
         });
         return level;
     }

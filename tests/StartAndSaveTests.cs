@@ -60,8 +60,7 @@ public class StartAndSaveTests : GameTest
         GameData.SetActualLevelId(2);
         CoinManager.AddCoins(100);
 
-        foreach (System.Type type in new[] { typeof(GameData), typeof(CoinManager) })
-            type.TypeInitializer.Invoke(null, null);
+        ResetGameState();
         GameData.LoadGameData();
         CoinManager.LoadCoins();
 
