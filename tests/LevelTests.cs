@@ -215,6 +215,7 @@ public class LevelTests : GameTest
         pusherRoot.GetComponent<Rigidbody2D>().velocity = new Vector2(100f, 0f);
         HangingZombie hanging = Scenes.Zombie<HangingZombie>(40f);
         hanging.transform.position = new Vector3(40f, 4f, 0f);
+        hanging._rigidbody2D.bodyType = RigidbodyType2D.Kinematic;
         HangingZombieTrigger trigger = Scenes.Add<HangingZombieTrigger>("trigger", 0, 35f, 1f);
         trigger.hangingZombie = hanging;
         BoxCollider2D triggerBox = trigger.gameObject.AddComponent<BoxCollider2D>();
@@ -227,6 +228,7 @@ public class LevelTests : GameTest
         Drive(level, 20f);
         Engine.Step(90);
         Assert.True(hanging.ragdollApplied);
+        Assert.True(hanging.skeletonRagdoll.RootRigidbody.velocity.y < 0f);
         Assert.Equal(1, LevelController.zombiesHit);
     }
 
@@ -276,7 +278,7 @@ public class LevelTests : GameTest
         barrel.rigidBody = barrel.gameObject.AddComponent<Rigidbody2D>();
         SmallZombie zombie = Scenes.Zombie<SmallZombie>(9f);
         CarController car = Drive(level, 10f);
-        Engine.Step(15);
+        for (int frame = 0; frame < 30 && barrel.collider.enabled; frame++) Engine.Step();
 
         Assert.Equal(1, LevelController.zombiesHit);
         Assert.False(barrel.barrelsRenderer.enabled || barrel.collider.enabled);

@@ -1,7 +1,8 @@
 /*
- * Stand-in for the engine (UnityEngine): plain 2D physics. Bodies move by their velocity and the
- * forces added to them, with no gravity and no collision response; colliders are axis-aligned
- * boxes and circles that report when they begin to overlap.
+ * Stand-in for the engine (UnityEngine): plain 2D physics. Bodies move by their velocity, gravity
+ * and the forces added to them; colliders are axis-aligned boxes and circles that report when they
+ * begin to overlap. The only response is that a falling body comes to rest on top of what does
+ * not move, losing its fall and its spin; everything else passes through.
  */
 using System;
 using System.Collections.Generic;
@@ -52,7 +53,7 @@ namespace UnityEngine
         {
             if (bodyType == RigidbodyType2D.Dynamic)
             {
-                velocity += force / Mass * dt;
+                velocity += (force / Mass + new Vector2(0f, Physics2D.Gravity)) * dt;
                 angularVelocity += torque / Mass * Mathf.Rad2Deg * dt;
             }
             force = Vector2.zero;
@@ -167,6 +168,7 @@ namespace UnityEngine
 
     public static class Physics2D
     {
+        internal const float Gravity = -9.81f;
         static readonly bool[,] ignored = new bool[32, 32];
         static HashSet<(Collider2D, Collider2D)> touching = new HashSet<(Collider2D, Collider2D)>();
 
@@ -214,12 +216,30 @@ namespace UnityEngine
         public static Collider2D[] OverlapCircleAll(Vector2 point, float radius, int layerMask) =>
             Colliders().Where(c => InMask(c, layerMask) && c.DistanceTo(point) <= radius).ToArray();
 
-        /// <summary>Moves the bodies, then tells both sides of each pair that began to overlap.</summary>
+        /// <summary>Moves the bodies, rests them on what does not move, then tells both sides of
+        /// each pair that began to overlap.</summary>
         internal static void Simulate(float dt)
         {
             foreach (Rigidbody2D body in Engine.LiveComponents<Rigidbody2D>()) body.Integrate(dt);
 
             List<Collider2D> colliders = Colliders();
+            foreach (Collider2D c in colliders)
+            {
+                Rigidbody2D body = c.Body;
+                if (c.isTrigger || body == null || body.bodyType != RigidbodyType2D.Dynamic) continue;
+                foreach (Collider2D ground in colliders)
+                {
+                    Rigidbody2D groundBody = ground.Body;
+                    bool still = groundBody == null || groundBody.bodyType == RigidbodyType2D.Static;
+                    if (ground.isTrigger || !still || ignored[c.gameObject.layer, ground.gameObject.layer]) continue;
+                    if (c.Center.y <= ground.Center.y || !c.Overlaps(ground)) continue;
+                    float lift = ground.Center.y + ground.Extents.y - (c.Center.y - c.Extents.y) + 1e-4f;
+                    body.transform.position += new Vector3(0f, lift);
+                    body.velocity = new Vector2(body.velocity.x, Math.Max(body.velocity.y, 0f));
+                    body.angularVelocity = 0f;
+                }
+            }
+
             var now = new HashSet<(Collider2D, Collider2D)>();
             var begun = new List<(Collider2D, Collider2D)>();
             for (int i = 0; i < colliders.Count; i++)
