@@ -86,11 +86,7 @@ namespace UnityEngine
             Engine.objects.Find(go => go.tag == tag && go.activeInHierarchy && !Engine.IsPrefab(go));
 
         /// <summary>Calls the named method on every behaviour of this object, as a button does.</summary>
-        public void SendMessage(string methodName)
-        {
-            foreach (Component c in components.ToArray())
-                if (c is MonoBehaviour mb) Engine.Send(mb, methodName);
-        }
+        public void SendMessage(string methodName) => Engine.SendAll(this, methodName);
     }
 
     public class Component : Object
@@ -194,11 +190,7 @@ namespace UnityEngine
             set => localRotation = parent == null ? value : Quaternion.Inverse(parent.rotation) * value;
         }
 
-        public Vector3 eulerAngles
-        {
-            get => rotation.eulerAngles;
-            set => rotation = Quaternion.Euler(value);
-        }
+        public Vector3 eulerAngles => rotation.eulerAngles;
 
         public Vector3 right => rotation * Vector3.right;
         public Vector3 up => rotation * Vector3.up;
