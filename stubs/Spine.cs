@@ -17,7 +17,6 @@ namespace Spine
     public class TrackEntry
     {
         public string animation { get; internal set; }
-        public bool loop { get; internal set; }
     }
 
     public class EventData
@@ -41,7 +40,7 @@ namespace Spine
         public event TrackEntryEventDelegate Event;
 
         public TrackEntry SetAnimation(int trackIndex, string animationName, bool loop) =>
-            current = new TrackEntry { animation = animationName, loop = loop };
+            current = new TrackEntry { animation = animationName };
 
         /// <summary>The host's way to fire a named event of the playing animation.</summary>
         public void RaiseEvent(string eventName) => Event?.Invoke(current, new Spine.Event(new EventData(eventName)));

@@ -164,15 +164,16 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void ZombieThatMeetsTheCarCountsOnceWithItsCoins()
+    public void ZombiesThatMeetTheCarCountOnceWithTheirCoins()
     {
         LevelController level = Scenes.Level();
         SmallZombie zombie = Scenes.Zombie<SmallZombie>(4f);
+        Scenes.Zombie<BossZombie>(8f);
         Drive(level, 10f);
         Engine.Step(40);
 
-        Assert.Equal(1, LevelController.zombiesHit);
-        Assert.Equal(CoinManager.smallZombieCoins, LevelController.zombieCoins);
+        Assert.Equal(2, LevelController.zombiesHit);
+        Assert.Equal(CoinManager.smallZombieCoins + CoinManager.bossZombieCoins, LevelController.zombieCoins);
         Assert.True(zombie.isZombieDead && zombie.ragdollApplied);
         Assert.True(level.levelMusicController.zombieSplatSound.isPlaying);
         Assert.True(zombie._rigidbody2D == null);
@@ -230,16 +231,6 @@ public class LevelTests : GameTest
         Assert.True(hanging.ragdollApplied);
         Assert.True(hanging.skeletonRagdoll.RootRigidbody.velocity.y < 0f);
         Assert.Equal(1, LevelController.zombiesHit);
-    }
-
-    [Fact]
-    public void TheBossIsWorthItsCoins()
-    {
-        LevelController level = Scenes.Level();
-        BossZombie boss = Scenes.Zombie<BossZombie>(4f);
-        Drive(level, 10f);
-        Engine.Step(40);
-        Assert.Equal((1, CoinManager.bossZombieCoins), (LevelController.zombiesHit, LevelController.zombieCoins));
     }
 
     [Fact]

@@ -223,15 +223,17 @@ namespace UnityEngine
             foreach (Rigidbody2D body in Engine.LiveComponents<Rigidbody2D>()) body.Integrate(dt);
 
             List<Collider2D> colliders = Colliders();
-            foreach (Collider2D c in colliders)
+            List<Rigidbody2D> bodies = colliders.Select(c => c.Body).ToList();
+            bool[] still = bodies.Select(b => b == null || b.bodyType == RigidbodyType2D.Static).ToArray();
+            for (int i = 0; i < colliders.Count; i++)
             {
-                Rigidbody2D body = c.Body;
+                Collider2D c = colliders[i];
+                Rigidbody2D body = bodies[i];
                 if (c.isTrigger || body == null || body.bodyType != RigidbodyType2D.Dynamic) continue;
-                foreach (Collider2D ground in colliders)
+                for (int j = 0; j < colliders.Count; j++)
                 {
-                    Rigidbody2D groundBody = ground.Body;
-                    bool still = groundBody == null || groundBody.bodyType == RigidbodyType2D.Static;
-                    if (ground.isTrigger || !still || ignored[c.gameObject.layer, ground.gameObject.layer]) continue;
+                    Collider2D ground = colliders[j];
+                    if (ground.isTrigger || !still[j] || ignored[c.gameObject.layer, ground.gameObject.layer]) continue;
                     if (c.Center.y <= ground.Center.y || !c.Overlaps(ground)) continue;
                     float lift = ground.Center.y + ground.Extents.y - (c.Center.y - c.Extents.y) + 1e-4f;
                     body.transform.position += new Vector3(0f, lift);
@@ -246,10 +248,7 @@ namespace UnityEngine
                 for (int j = i + 1; j < colliders.Count; j++)
                 {
                     Collider2D a = colliders[i], b = colliders[j];
-                    Rigidbody2D bodyA = a.Body, bodyB = b.Body;
-                    bool moves = (bodyA != null && bodyA.bodyType != RigidbodyType2D.Static)
-                        || (bodyB != null && bodyB.bodyType != RigidbodyType2D.Static);
-                    if (!moves || (bodyA != null && bodyA == bodyB) || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
+                    if ((still[i] && still[j]) || (bodies[i] != null && bodies[i] == bodies[j]) || ignored[a.gameObject.layer, b.gameObject.layer]) continue;
                     if (!a.Overlaps(b)) continue;
                     now.Add((a, b));
                     if (!touching.Contains((a, b))) begun.Add((a, b));
