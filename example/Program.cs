@@ -4,6 +4,7 @@
  */
 using System;
 using System.Globalization;
+using Spine.Unity;
 using TMPro;
 using UnityEngine;
 using UnityEngine.SceneManagement;
@@ -11,8 +12,11 @@ using UnityEngine.SceneManagement;
 static class Program
 {
     const int SettleFrames = 15;
+    const float WalkStepTime = 0.25f;
+    static readonly string[] WalkStepEvents = { "nohadole", "nohahore" };
     static readonly CultureInfo Invariant = CultureInfo.InvariantCulture;
     static string command;
+    static int walkStep;
 
     static void Main()
     {
@@ -158,10 +162,23 @@ static class Program
             if (level == null)
                 continue;
             Scenes.CameraRig.transform.position = new Vector3(level.carController.transform.position.x, 0f, 0f);
+            RaiseWalkSteps();
             if (!wasOver && LevelController.isGameover)
                 Console.WriteLine("run ended, " + (level.stageCompletedText.gameObject.activeSelf ? "section reached: " : "too slow: ")
                     + string.Join(", ", level.distanceText.text, level.zombiesHitText.text, level.averageSpeedText.text, level.totalCoinsText.text));
         }
+    }
+
+    // The walk animation's playback: each step starts and ends a fixed time of game time apart.
+    static void RaiseWalkSteps()
+    {
+        int step = (int)(Time.time / WalkStepTime);
+        if (step == walkStep)
+            return;
+        walkStep = step;
+        foreach (SkeletonAnimation animation in Scenes.Skeletons)
+            if (animation != null && animation.enabled)
+                animation.state.RaiseEvent(WalkStepEvents[step % 2]);
     }
 
     static void Show(CarController car)

@@ -17,6 +17,7 @@ static class Scenes
 
     public static string Current;
     public static readonly List<TextMeshProUGUI> Labels = new List<TextMeshProUGUI>();
+    public static readonly List<SkeletonAnimation> Skeletons = new List<SkeletonAnimation>();
     public static MenuController Menu;
     public static LevelController Level;
     public static GameObject CameraRig;
@@ -27,6 +28,7 @@ static class Scenes
     {
         Current = name;
         Labels.Clear();
+        Skeletons.Clear();
         Menu = null;
         Level = null;
         string[] parts = name.Split('_');
@@ -303,6 +305,7 @@ static class Scenes
         BoxCollider2D box = Box(go, 0.8f, height);
         var animation = go.AddComponent<SkeletonAnimation>();
         animation.enabled = false;
+        Skeletons.Add(animation);
         var zombie = go.AddComponent<T>();
         typeof(T).GetField("skeletonAnimation").SetValue(zombie, animation);
         zombie._rigidbody2D = body;

@@ -35,7 +35,10 @@ public class GameController : MonoBehaviour
                 GameData.SetActualCarIndex(PlayerPrefs.GetInt("actualCarIndex"));
 
             if (PlayerPrefs.HasKey("playerMoney"))
+            {
                 CoinManager.coins = PlayerPrefs.GetInt("playerMoney");
+                CoinManager.SaveCoins();
+            }
 
             if (PlayerPrefs.HasKey("turboTutorial"))
                 PlayerPrefsX.SetBool("showTurboTutorial", false);

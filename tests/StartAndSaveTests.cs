@@ -35,6 +35,12 @@ public class StartAndSaveTests : GameTest
         Assert.Equal(new[] { 1, 2, 3, 4 }, new[] { GameData.GetCarUpgradeLevel(0, 0), GameData.GetCarUpgradeLevel(1, 1),
             GameData.GetCarUpgradeLevel(2, 2), GameData.GetCarUpgradeLevel(3, 3) });
         Assert.Equal(30, Application.targetFrameRate);
+
+        Engine.Reset();
+        ResetGameState();
+        StartGame();
+
+        Assert.Equal(777, CoinManager.coins);
     }
 
     [Fact]
