@@ -311,7 +311,7 @@ public class CarController : MonoBehaviour {
                     Vector3 vZ = Quaternion.AngleAxis (_rigidbody2D.angularVelocity * Mathf.Rad2Deg * 0.025f, Vector3.forward) * this.transform.up;
                     Vector3 tq2 = Vector3.Cross (vZ, Vector3.up);
                 tq2 = Vector3.Project (tq2, this.transform.forward);
-                    _rigidbody2D.AddTorque ((tq2.z * 350f) * Mathf.Sin (this.transform.localRotation.eulerAngles.z));
+                    _rigidbody2D.AddTorque ((tq2.z * 350f) * Mathf.Sin (this.transform.localRotation.eulerAngles.z * Mathf.Deg2Rad));
                 }
             #endregion
         }

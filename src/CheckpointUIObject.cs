@@ -49,6 +49,7 @@ public class CheckpointUIObject : MonoBehaviour
 
     public void AnimateCheckPoint(float delay)
     {
-        LeanTween.value(gameObject, checkpointImage.color, checkpointColor, 0.4f);
+        LeanTween.value(gameObject, checkpointImage.color, checkpointColor, 0.4f).setDelay(delay)
+            .setOnUpdate((Color color) => checkpointImage.color = color);
     }
 }

@@ -41,7 +41,7 @@ public class Gun : MonoBehaviour {
             muzzleFlash.color = muzzleFlashAdditiveColor;
         }).setLoopPingPong(1);
 
-        Color muzzleFlashColor = muzzleFlash.color;
+        Color muzzleFlashColor = muzzleFlashAdditive.color;
         LeanTween.value(muzzleFlashAdditive.gameObject, 0f, 0.6f, 0.05f).setOnUpdate((float alpha) => 
         {
             muzzleFlashColor.a = alpha;

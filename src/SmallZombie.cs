@@ -143,6 +143,7 @@ public class SmallZombie : Zombie
 	{
 		base.StopCoroutine(this.moveZombie);
 		this.skeletonAnimation.enabled = false;
+		this.skeletonAnimation.state.Event -= this.HandleEvent;
 		if (this.isZombieDead || this.ragdollApplied)
 		{
 			base.gameObject.SetActive(false);

@@ -1,6 +1,7 @@
 /*
  * On each enable, records the arrows' rest positions and ping-pongs the first two in opposite
- * directions by distance; disabling cancels both tweens. At least two arrows must be assigned.
+ * directions by distance; disabling cancels both tweens and puts the two arrows back at rest. At
+ * least two arrows must be assigned.
  */
 using UnityEngine;
 
@@ -25,5 +26,7 @@ public class TutorialArrowAnimation : MonoBehaviour
     {
         LeanTween.cancel(arrows[0]);
         LeanTween.cancel(arrows[1]);
+        arrows[0].anchoredPosition = originalPositions[0];
+        arrows[1].anchoredPosition = originalPositions[1];
     }
 }

@@ -137,7 +137,7 @@ public class ZombieWithSkins : Zombie
         Spine.AnimationState state = skeletonAnimation.state;
         canMove = false;
         state.SetAnimation(0, animationName, true);
-        state.TimeScale = walkAnimationSpeed;
+        state.TimeScale = runAnimationSpeed;
         while (_rigidbody2D != null)
         {
             // Unlike Walk, running ignores the animation events and moves every frame.
@@ -186,6 +186,7 @@ public class ZombieWithSkins : Zombie
     {
         StopCoroutine(moveZombie);
         skeletonAnimation.enabled = false;
+        skeletonAnimation.state.Event -= HandleEvent;
 
         // Living enemies stay active so they can resume when seen again, while dead or ragdolled
         // ones are switched off.

@@ -22,9 +22,11 @@ public class LTDescr
     internal Action begin;
     internal Action<float> apply;
     Action<float> onUpdate;
+    internal Action<Color> onUpdateColor;
     internal Action onComplete;
 
     public LTDescr setOnUpdate(Action<float> onUpdate) { this.onUpdate = onUpdate; return this; }
+    public LTDescr setOnUpdate(Action<Color> onUpdate) { onUpdateColor = onUpdate; return this; }
     public LTDescr setOnComplete(Action onComplete) { this.onComplete = onComplete; return this; }
     public LTDescr setDelay(float delay) { this.delay = delay; return this; }
     public LTDescr setLoopPingPong() { loops = -1; return this; }
@@ -120,9 +122,19 @@ public static class LeanTween
     public static LTDescr value(GameObject gameObject, Action<float> callOnUpdate, float from, float to, float time) =>
         Add(gameObject, time, null, r => callOnUpdate(from + (to - from) * r));
 
-    /// <summary>Colours the object's SpriteRenderer.</summary>
-    public static LTDescr value(GameObject gameObject, Color from, Color to, float time) =>
-        Add(gameObject, time, null, r => gameObject.GetComponent<SpriteRenderer>().color = Color.Lerp(from, to, r));
+    /// <summary>Colours the object's SpriteRenderer, when it has one, and hands the colour to the update.</summary>
+    public static LTDescr value(GameObject gameObject, Color from, Color to, float time)
+    {
+        SpriteRenderer renderer = gameObject.GetComponent<SpriteRenderer>();
+        LTDescr tween = Add(gameObject, time, null, null);
+        tween.apply = r =>
+        {
+            Color color = Color.Lerp(from, to, r);
+            if (renderer != null) renderer.color = color;
+            tween.onUpdateColor?.Invoke(color);
+        };
+        return tween;
+    }
 
     /// <summary>Moves the anchored position.</summary>
     public static LTDescr move(RectTransform rectTransform, Vector3 to, float time)

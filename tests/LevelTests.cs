@@ -59,7 +59,7 @@ public class LevelTests : GameTest
     }
 
     [Fact]
-    public void GasInTheAirAddsNoForce()
+    public void GasInTheAirAddsNoForceAndTheTiltedCarTurnsBack()
     {
         CarController car = Scenes.Level().carController;
         Engine.Step();
@@ -68,6 +68,10 @@ public class LevelTests : GameTest
         car.GasDown();
         Engine.Step(20);
         Assert.Equal(0f, car._rigidbody2D.velocity.x);
+
+        car.transform.rotation = Quaternion.Euler(0f, 0f, 60f);
+        Engine.Step(2);
+        Assert.True(car._rigidbody2D.angularVelocity < 0f);
     }
 
     [Fact]

@@ -184,7 +184,7 @@ static class Scenes
         CheckpointUIObject checkpoint = Add<CheckpointUIObject>("checkpoint" + stageId + "-" + sectionId);
         checkpoint.stageId = stageId;
         checkpoint.sectionId = sectionId;
-        checkpoint.checkpointImage = checkpoint.gameObject.AddComponent<SpriteRenderer>();
+        checkpoint.checkpointImage = Add<SpriteRenderer>("checkpointImage", 0, 0f, 0f, checkpoint.transform);
         checkpoint.checkpointImage.color = new Color(0.5f, 0.5f, 0.5f);
         checkpoint.checkpointColor = new Color(1f, 0f, 0f);
         return checkpoint;
