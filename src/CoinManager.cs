@@ -31,7 +31,7 @@ public class CoinManager : MonoBehaviour
 
 	public static void Buy (int price)
 	{
-			coins += price;
+			coins -= price;
 			SaveCoins();
 	}
 	//Võtan män- tasemelt mündid kõik kokku ja jagun juurde.

@@ -133,7 +133,7 @@ public class MenuController : MonoBehaviour
         if (!CoinManager.IsEnoughtCoinsToBuy(price))
             return;
 
-        CoinManager.Buy(-price);
+        CoinManager.Buy(price);
         GameData.IncreaseCarUpdateLevel(carIdx, upgradeIdx);
         upgradeUIObjects[upgradeIdx].SetUpgradeUIObject(true);
         upgradeUIObjects[upgradeIdx].BuyAnimation();
