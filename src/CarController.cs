@@ -233,17 +233,17 @@ public class CarController : MonoBehaviour {
                 }
 
                 // Boost takes priority over the gas. Thrust falls linearly with speed: with
-                // maxTurboSpeed 40 and speed 30, _power is 0.25, so turboPower 2000 yields 500; at
+                // maxTurboSpeed 40 and speed 30, turboFactor is 0.25, so turboPower 2000 yields 500; at
                 // 40 or more it is zero.
                 if (isTurboEnabled && isEnoughTurbo) {
                     Vector3 dir = this.transform.TransformDirection (Vector3.right);
-                    float _power = 1f - (_rigidbody2D.velocity.magnitude / maxTurboSpeed);
+                    float turboFactor = 1f - (_rigidbody2D.velocity.magnitude / maxTurboSpeed);
 
-                    if (_power < 0f) {
-                        _power = 0f;
+                    if (turboFactor < 0f) {
+                        turboFactor = 0f;
                     }
 
-                    _rigidbody2D.AddForce (dir * turboPower * _power);
+                    _rigidbody2D.AddForce (dir * turboPower * turboFactor);
                     UseTurbo ();
                     UseFuel (defaultFuelBurnRate);
                 } else if (direction == 1 && isEnoughFuel) {
@@ -308,10 +308,10 @@ public class CarController : MonoBehaviour {
                 // up to get a z component that grows with the tilt, and that component is scaled
                 // by 350.
                 if (!isGrounded && !isTurboEnabled && torqueDirection == 0) {
-                    Vector3 vZ = Quaternion.AngleAxis (_rigidbody2D.angularVelocity * Mathf.Rad2Deg * 0.025f, Vector3.forward) * this.transform.up;
-                    Vector3 tq2 = Vector3.Cross (vZ, Vector3.up);
-                tq2 = Vector3.Project (tq2, this.transform.forward);
-                    _rigidbody2D.AddTorque ((tq2.z * 350f) * Mathf.Sin (this.transform.localRotation.eulerAngles.z * Mathf.Deg2Rad));
+                    Vector3 predictedUp = Quaternion.AngleAxis (_rigidbody2D.angularVelocity * Mathf.Rad2Deg * 0.025f, Vector3.forward) * this.transform.up;
+                    Vector3 torque = Vector3.Cross (predictedUp, Vector3.up);
+                torque = Vector3.Project (torque, this.transform.forward);
+                    _rigidbody2D.AddTorque ((torque.z * 350f) * Mathf.Sin (this.transform.localRotation.eulerAngles.z * Mathf.Deg2Rad));
                 }
             #endregion
         }
@@ -351,7 +351,6 @@ public class CarController : MonoBehaviour {
         /// are.
         /// </summary>
         IEnumerator WheelGroundDistanceChecker () {
-            float[] distances = new float[wheelRigidbodies.Length];
             RaycastHit2D[] hits = new RaycastHit2D[wheelRigidbodies.Length];
             int wheelOnGround = 0;
 
@@ -397,10 +396,10 @@ public class CarController : MonoBehaviour {
         /// obstacle weight coefficient, 6 acceleration and fuel burn, and 7 maxSpeed.
         /// </summary>
         public void SetCar () {
-            int gunLevel = GameData.GetCarUpgradeLevel(carID, 2);
+            int armorLevel = GameData.GetCarUpgradeLevel(carID, 2);
             // Type 2's level also decides how many armors objects are shown; level 2 activates
             // armors[0] and armors[1].
-            for(int i = 0; (i < gunLevel && gunLevel != 0); i++) {
+            for(int i = 0; (i < armorLevel && armorLevel != 0); i++) {
                 armors[i].SetActive(true);
             }
             int wheelLevel = GameData.GetCarUpgradeLevel(carID, 1);
@@ -425,7 +424,6 @@ public class CarController : MonoBehaviour {
 
             hillAccelerationCoef = carUpdateData.updateData[1][0, wheelLevel];
 
-            int armorLevel = GameData.GetCarUpgradeLevel(carID, 2);
             armor = carUpdateData.updateData[2][0, armorLevel];
             
             // The int casts here and for obstacleWeightsCoef truncate the table value.
