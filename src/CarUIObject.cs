@@ -71,7 +71,7 @@ public class CarUIObject : MonoBehaviour
         LeanTween.moveY(gun, gun.anchoredPosition.y-Screen.height*1.2f, 0.2f).setOnComplete(()=> { CarDownAnimation(0f); }).setDelay(delay);
     }
 
-    void AnimateUgrade(int armorIdx, float delay)
+    void AnimateArmorPiece(int armorIdx, float delay)
     {
         armors[armorIdx].anchoredPosition = new Vector2(armors[armorIdx].anchoredPosition.x, armors[armorIdx].anchoredPosition.y + Screen.height*1.2f);
         armors[armorIdx].gameObject.SetActive(true);
@@ -85,7 +85,7 @@ public class CarUIObject : MonoBehaviour
         int startIdx = lastArmorBoughtIdx - numberOfUpgradeBought;
         for(int i = startIdx; i < lastArmorBoughtIdx; ++i)
         {
-        AnimateUgrade(i, delay);
+        AnimateArmorPiece(i, delay);
 
         }
      

@@ -33,19 +33,19 @@ public class Gun : MonoBehaviour {
     /// second starts 0.05 s later and peaks at 0.6, so the glow trails the flash.
     /// </summary>
     public void AnimateMuzzleFlash() {
-        Color muzzleFlashAdditiveColor = muzzleFlash.color;
+        Color muzzleFlashColor = muzzleFlash.color;
 
         LeanTween.value(muzzleFlash.gameObject, 0f, 1f, 0.05f).setOnUpdate((float alpha) => 
         {
-            muzzleFlashAdditiveColor.a = alpha;
-            muzzleFlash.color = muzzleFlashAdditiveColor;
+            muzzleFlashColor.a = alpha;
+            muzzleFlash.color = muzzleFlashColor;
         }).setLoopPingPong(1);
 
-        Color muzzleFlashColor = muzzleFlashAdditive.color;
+        Color muzzleFlashAdditiveColor = muzzleFlashAdditive.color;
         LeanTween.value(muzzleFlashAdditive.gameObject, 0f, 0.6f, 0.05f).setOnUpdate((float alpha) => 
         {
-            muzzleFlashColor.a = alpha;
-            muzzleFlashAdditive.color = muzzleFlashColor;
+            muzzleFlashAdditiveColor.a = alpha;
+            muzzleFlashAdditive.color = muzzleFlashAdditiveColor;
         }).setDelay(0.05f).setLoopPingPong(1);
     }
 }
