@@ -22,24 +22,19 @@ public class CarLoader : MonoBehaviour
     {
         int actualCar = GameData.ActualCarIndex;
         GameObject go = null;
-        CarController carController;
         switch (actualCar)
         {
             case 0:
                 go = Instantiate(car1);
-                carController = go.GetComponent<CarController>();
                 break;
             case 1:
                 go = Instantiate(car2);
-                carController = go.GetComponent<CarController>();
                 break;
             case 2:
                 go = Instantiate(car3);
-                carController = go.GetComponent<CarController>();
                 break;
             default:
                 go = Instantiate(car4);
-                carController = go.GetComponent<CarController>();
                 break;
         }
 

@@ -62,8 +62,7 @@ public class GameController : MonoBehaviour
                 bf.Binder = new UnlockedUpdateLevelsBinder();
                 FileStream file = File.Open(Application.persistentDataPath + "/unlockedUpdates.data", FileMode.Open);
 
-                UnlockedUpdateLevels unlockedUpdateLevels = new UnlockedUpdateLevels();
-                unlockedUpdateLevels = bf.Deserialize(file) as UnlockedUpdateLevels;
+                UnlockedUpdateLevels unlockedUpdateLevels = bf.Deserialize(file) as UnlockedUpdateLevels;
 
                 GameData.SetUpgradeLevels(0, unlockedUpdateLevels.miniCooper);
                 GameData.SetUpgradeLevels(1, unlockedUpdateLevels.dodge);

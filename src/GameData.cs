@@ -543,8 +543,8 @@ public class GameData
     }
     public static int GetUpgradePrice(int carIdx, int updateIdx)
     {
-        var upgradeCoef = GetCarUpgradeLevel(carIdx, updateIdx);
-        return carUpdateData[carIdx].updatePrices[updateIdx][upgradeCoef];
+        var upgradeLevel = GetCarUpgradeLevel(carIdx, updateIdx);
+        return carUpdateData[carIdx].updatePrices[updateIdx][upgradeLevel];
     }
     public static CarUpdateData GetCarUpdate(int carIdx)
     {
