@@ -11,17 +11,17 @@ public class BigZombie : Zombie
 	public SkeletonAnimation skeletonAnimation;
 
 	[Space(18f)]
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string idleAnimation;
 
 	public float idleAnimationSpeed = 1f;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string walkAnimation;
 
 	public float walkAnimationSpeed = 1f;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string runAnimation;
 
 	public float runAnimationSpeed = 1f;
@@ -111,7 +111,6 @@ public class BigZombie : Zombie
 		}
 		state.SetAnimation(0, this.idleAnimation, true);
 		state.TimeScale = this.idleAnimationSpeed;
-		yield break;
 	}
 
 	private IEnumerator Walk()
@@ -134,7 +133,6 @@ public class BigZombie : Zombie
 		}
 		state.SetAnimation(0, this.idleAnimation, true);
 		state.TimeScale = this.idleAnimationSpeed;
-		yield break;
 	}
 
 	public void StartMove()

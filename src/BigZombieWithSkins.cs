@@ -10,20 +10,20 @@ public class BigZombieWithSkins : Zombie
 {
 	public SkeletonAnimation skeletonAnimation;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string animationName;
 
 	[Space(15f)]
 	public float idleAnimationSpeed = 0.7f;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string idleAnimationName;
 
 	public float walkAnimationSpeed = 1f;
 
 	public float runAnimationSpeed = 1f;
 
-	[SpineSkin("", "", true, false, false)]
+	[SpineSkin]
 	public string skinName;
 
 	[Space(15f)]
@@ -114,7 +114,6 @@ public class BigZombieWithSkins : Zombie
 		}
 		state.SetAnimation(0, this.idleAnimationName, true);
 		state.TimeScale = this.idleAnimationSpeed;
-		yield break;
 	}
 
 	private IEnumerator Run()
@@ -138,7 +137,6 @@ public class BigZombieWithSkins : Zombie
 		}
 		state.SetAnimation(0, this.idleAnimationName, true);
 		state.TimeScale = this.idleAnimationSpeed;
-		yield break;
 	}
 
 	public void StartMove()

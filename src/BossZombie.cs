@@ -7,13 +7,13 @@ public class BossZombie : Zombie
 {
 	public SkeletonAnimation skeletonAnimation;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string animationName;
 
 	[Space(15f)]
 	public float idleAnimationSpeed = 0.7f;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string idleAnimationName;
 
 	public float animationSpeed = 1f;

@@ -6,7 +6,7 @@ public class HangingZombie : Zombie
 {
 	public SkeletonAnimation skeletonAnimation;
 
-	[SpineSkin("", "", true, false, false)]
+	[SpineSkin]
 	public string skinName;
 
 	private LevelController levelController;

@@ -10,18 +10,18 @@ public class RunningZombie : Zombie
 {
 	public SkeletonAnimation skeletonAnimation;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string animationName;
 
 	[Space(15f)]
 	public float idleAnimationSpeed = 0.7f;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string idleAnimationName;
 
 	public float runAnimationSpeed = 1f;
 
-	[SpineSkin("", "", true, false, false)]
+	[SpineSkin]
 	public string skinName;
 
 	[Space(15f)]
@@ -103,7 +103,6 @@ public class RunningZombie : Zombie
 		}
 		state.SetAnimation(0, this.idleAnimationName, true);
 		state.TimeScale = this.idleAnimationSpeed;
-		yield break;
 	}
 
 	public void StartMove()

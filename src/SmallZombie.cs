@@ -10,7 +10,7 @@ public class SmallZombie : Zombie
 {
 	public SkeletonAnimation skeletonAnimation;
 
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string idleAnimation;
 
 	public float idleAnimationSpeed = 0.7f;
@@ -18,7 +18,7 @@ public class SmallZombie : Zombie
 	public float walkAnimationSpeed = 1f;
 
 	[Space(18f)]
-	[SpineAnimation("", "", true, false)]
+	[SpineAnimation]
 	public string walkAnimation;
 
 	public float walkSpeed = 1f;
@@ -114,7 +114,6 @@ public class SmallZombie : Zombie
 		}
 		state.SetAnimation(0, this.idleAnimation, true);
 		state.TimeScale = this.idleAnimationSpeed;
-		yield break;
 	}
 
 	public void StartMove()

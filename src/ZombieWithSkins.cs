@@ -14,11 +14,11 @@ using Spine;
 public class ZombieWithSkins : Zombie
 {
     public SkeletonAnimation skeletonAnimation;
-    [SpineAnimation("", "", true, false)]
+    [SpineAnimation]
     public string animationName;
-    [SpineAnimation("", "", true, false)]
+    [SpineAnimation]
     public string idleAnimationName;
-    [SpineSkin("", "", true, false, false)]
+    [SpineSkin]
     public string skinName;
     [Space(15)]
     public float idleAnimationSpeed = .7f;

@@ -59,13 +59,11 @@ namespace Spine.Unity
     [AttributeUsage(AttributeTargets.Field)]
     public class SpineAnimation : Attribute
     {
-        public SpineAnimation(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false) { }
     }
 
     [AttributeUsage(AttributeTargets.Field)]
     public class SpineSkin : Attribute
     {
-        public SpineSkin(string startsWith = "", string dataField = "", bool includeNone = true, bool fallbackToTextField = false, bool defaultAsEmptyString = false) { }
     }
 }
 
