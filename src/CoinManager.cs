@@ -10,7 +10,7 @@ public class CoinManager : MonoBehaviour
 	
 	public static int coinDoubler = 1;
 
-	#region ZOMBCEOINS
+	#region ZOMBIE_COINS
 	public static int smallZombieCoins = 1;
 	public static int runningZombieCoins = 5;
 	public static int bigZombieCoins = 3;

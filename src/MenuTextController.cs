@@ -109,6 +109,8 @@ public class MenuTextController : MonoBehaviour
 
         adText.text = TextManager.adText;
 
+        // The shop window headers map one to one onto the daily bonus, the three coin pack sizes
+        // and the doubler texts.
         shopWindow1HeaderText.text = TextManager.dailyBonusText;
         shopWindow2HeaderText.text = TextManager.walletOfCoinText;
         shopWindow3HeaderText.text = TextManager.bagOfCoinText;
@@ -117,8 +119,6 @@ public class MenuTextController : MonoBehaviour
         shopWindow5Text.text = TextManager.coinDoublerDescriptionText;
         shopWindowHeaderText.text = TextManager.shopText;
         shopButtonText.text = TextManager.shopText;
-        // The shop window headers map one to one onto the daily bonus, the three coin pack sizes
-        // and the doubler texts.
         nextInText.text = TextManager.nextinText;
 
         endsInText.text = TextManager.endsInText;
