@@ -81,16 +81,16 @@ public class LocalizationManager {
         stream.Close();
 		// One inner id-to-text table is built per code; a duplicate id in the XML makes Add throw.
 		for(int i = 0; i < languages.Length; i++) {
-			Dictionary<string, string> localizedContent = new Dictionary<string, string>();
+			Dictionary<string, string> languageContent = new Dictionary<string, string>();
 			string language = languages[i];
 
 			for(int j = 0; j < xmlNodes.xmlLocalizedStringNodes.Count; j++) {
 				Type type = xmlNodes.xmlLocalizedStringNodes[j].GetType();               
-				FieldInfo lang = type.GetField(language);
-				string value = (string)lang.GetValue(xmlNodes.xmlLocalizedStringNodes[j]);
-				localizedContent.Add(xmlNodes.xmlLocalizedStringNodes[j].id, value);
+				FieldInfo languageField = type.GetField(language);
+				string value = (string)languageField.GetValue(xmlNodes.xmlLocalizedStringNodes[j]);
+				languageContent.Add(xmlNodes.xmlLocalizedStringNodes[j].id, value);
 			}
-			this.localizedContent.Add(language, localizedContent);
+			this.localizedContent.Add(language, languageContent);
 		}
 	}
 	/// <summary>
