@@ -94,7 +94,7 @@ static class Scenes
         menu.playButton = Obj("PlayButton");
         texts.playText = Label("playText", menu.playButton.transform);
         texts.mapText = Label("mapText");
-        texts.stageText = menu.stageNameText = Label("stageText");
+        texts.stageText = Label("stageText");
         menu.coinsText = Label("coinsText");
         menu.mapGarageBtn = Add<Button>("MapGarageButton");
         texts.mapGarageText = Label("mapGarageText", menu.mapGarageBtn.transform);

@@ -12,7 +12,6 @@ public class MenuController : MonoBehaviour
     public MenuMusicController musicController;
     public MenuTextController menuTextController;
     public GameObject playButton;
-    public TextMeshProUGUI stageNameText;
     public TextMeshProUGUI coinsText;
 
     [Space(5)]
@@ -54,7 +53,6 @@ public class MenuController : MonoBehaviour
 
         SetActualCar();
         SetUpgradePanels();
-        SetStageName();
         SetMapAfterGameEnd();
         canClickOnUpgrades = true;
         UpdateCoinsText();
@@ -191,9 +189,12 @@ public class MenuController : MonoBehaviour
             upgradeUIObjects[i].SetUpgradeUIObject(false);
     }
 
+    /// <summary>
+    /// The stage label is one of the menu's labels, so they are all refilled.
+    /// </summary>
     public void SetStageName()
     {
-        stageNameText.text = TextManager.stageText + " " + GameData.ActualLevelId + "-" + GameData.ActualSectionId;
+        menuTextController.SetTexts();
     }
 
     /// <summary>

@@ -169,7 +169,7 @@ public class MenuTests : GameTest
         menu.checkpoints[7].gameObject.SendMessage("OnMouseDown");
 
         Assert.Equal((3, 2, 2), (GameData.ActualLevelId, GameData.ActualSectionId, GameData.ActualCarIndex));
-        Assert.Equal("STAGE 3-2", menu.stageNameText.text);
+        Assert.Equal("STAGE 3-2", menu.menuTextController.stageText.text);
         Assert.True(menu.garageCars[2].gameObject.activeSelf);
         Assert.False(menu.garageCars[0].gameObject.activeSelf);
     }

@@ -136,7 +136,6 @@ static class Scenes
             menu.gameObject.tag = "MenuController";
             menu.musicController = music;
             menu.menuTextController = texts;
-            menu.stageNameText = texts.stageText;
             menu.upgradeUIObjects = Many(8, Upgrade);
             menu.garageCars = Many(4, i => CarUI(i, false));
             menu.mapCars = Many(4, i => CarUI(i, true));
